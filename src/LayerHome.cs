@@ -252,7 +252,8 @@ public class LayerHome : MonoBehaviour {
 
     public void OnAddPowerClick()
     {
-
+        AudioSourceManager.getInstance().PlayAudio("click", 1, false);
+        EventCenter.Broadcast(EventType.showPower);
     }
 
     

@@ -39,6 +39,7 @@ public class PanelPower : MonoBehaviour
         needCoin = (GlobalConst.maxPower - UserDataMgr.getInstance().curPower) * 10;
         text_count.text = UserDataMgr.getInstance().curPower + "/" + GlobalConst.maxPower;
         text_coin.text = "<b>" + needCoin + "</b>";
+        initPowerAnim();
     }
 
     private void initPowerAnim()
@@ -100,6 +101,10 @@ public class PanelPower : MonoBehaviour
 
     private void refreshPower(int powerCount)
     {
+        // As on the home screen: the icon pulses and the new count shows at the peak, 0.2 s later.
+        powerTween.PlayForward();
+        Invoke("showPower", 0.2f);
+        nullPowerCount = GlobalConst.maxPower - powerCount;
     }
 
     private void showPower()

@@ -6,7 +6,7 @@ public class SDK : MonoBehaviour
 
     public static void PlayShock()
     {
-        if (!UserDataMgr.getInstance()._shock)
+        if (UserDataMgr.getInstance()._shock == 1)
         {
             return;
         }

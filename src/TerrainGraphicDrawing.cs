@@ -46,6 +46,9 @@ public class TerrainGraphicDrawing : MonoBehaviour
         for (int i = 0; i < vList.Length; i++)
         {
         }
+        texture = new Texture2D(maxX - minX, maxY - minY);
+        rawImg.texture = texture;
+        draw();
     }
 
     int minX, minY, maxX, maxY;
