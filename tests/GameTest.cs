@@ -43,4 +43,12 @@ public abstract class GameTest
 
     /// <summary>Calls the method at once, without the two seconds that Send runs after it.</summary>
     protected static void Call(string name, string method, object value = null) { Find(name).SendMessage(method, value); }
+
+    /// <summary>The tip that the method shows (it hides again within two seconds).</summary>
+    protected static string Tip(string name, string method)
+    {
+        Call(name, method);
+        Host.Run(0.1f);
+        return Text("tip", "text_tip");
+    }
 }

@@ -56,9 +56,7 @@ public class PowerTests : GameTest
     public void AdButtonWithNoAdShowsTheTipAndCloseHidesThePanel()
     {
         Send("LayerHome OnAddPowerClick");
-        Call("PanelPower", "onAdAddClick");
-        Host.Run(0.1f);
-        Assert.Equal("暂无广告", Text("tip", "text_tip"));
+        Assert.Equal("暂无广告", Tip("PanelPower", "onAdAddClick"));
         Send("PanelPower onCloseClick");
         Assert.False(Shown("PanelPower"));
         Assert.False(Shown("tip"));
