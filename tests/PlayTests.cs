@@ -16,7 +16,10 @@ public class PlayTests : GameTest
     [Fact]
     public void PlayBuildsTheLevelFromItsFile()
     {
-        Send("LayerHome OnPlayClick");
+        Call("LayerHome", "OnPlayClick");
+        Assert.True(Shown("block"));
+        Host.Run(2);
+        Assert.False(Shown("block"));
         Assert.False(Shown("LayerHome"));
         Assert.True(Shown("sceneCanvas"));
         Assert.Equal(new[] { "hook(Clone)", "hook(Clone)", "hook(Clone)", "terrain(Clone)", "wall(Clone)", "killer(Clone)", "killer(Clone)", "finish(Clone)" }, Elements());
@@ -63,11 +66,12 @@ public class PlayTests : GameTest
             Assert.False(Player.alive);
             Assert.Equal(i, Player.failCount);
             Assert.True(Shown("type0") && !Shown("type1") && !Shown("type2"));
+            Assert.False(Shown("trail"));
             Send("player onTouchDown");
             Assert.False(Player.isOnLine);
             Assert.False(Shown("img_btn_skip"));
             Send("PanelResult onReplayClick");
-            Assert.True(Player.alive);
+            Assert.True(Player.alive && Shown("trail"));
             Assert.False(Shown("PanelResult"));
         }
         Assert.True(Shown("img_btn_skip"));
@@ -125,9 +129,19 @@ public class PlayTests : GameTest
     public void RewardLevelCoinsReachTheCoinTotal()
     {
         Data.curLv = 5;
-        Send("LayerHome OnPlayClick");
+        Call("LayerHome", "OnPlayClick");
+        Host.Run(1);
+        Assert.True(Shown("rewardEffect"));
+        Assert.True(Child("LayerPlay", "coinNode").gameObject.activeSelf);
         Assert.Equal("<b>0</b>", Text("LayerPlay", "coinNode/text_coin"));
-        Send("player onTouchDown");
+        Host.Run(1.1f);
+        Assert.False(Shown("rewardEffect"));
+
+        Call("player", "onTouchDown");
+        Host.Run(0.1f);
+        Assert.Equal(10, Get<Renderer>("gold(Clone)").sortingOrder);
+        Host.Run(2);
+        Assert.False(Shown("gold(Clone)"));
         Send("player onTouchUp");
         Send("player onTouchDown");
         Assert.Equal("<b>1</b>", Text("LayerPlay", "coinNode/text_coin"));
