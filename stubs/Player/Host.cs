@@ -50,10 +50,8 @@ public static class Host
             return;
         }
         GameObject target = Find(parts[0]);
-        MethodInfo method = null;
-        foreach (Component c in target.GetComponentsInChildren<Component>().Where(c => c.gameObject == target))
-            for (Type t = c.GetType(); t != null && method == null; t = t.BaseType)
-                method = t.GetMethod(parts[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+        MethodInfo method = target.GetComponentsInChildren<Component>().Where(c => c.gameObject == target)
+            .Select(c => Engine.Method(c.GetType(), parts[1])).FirstOrDefault(m => m != null);
         if (method == null) throw new ArgumentException(parts[0] + " has no method " + parts[1]);
         ParameterInfo[] args = method.GetParameters();
         object value = null;
