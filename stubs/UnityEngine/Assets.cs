@@ -77,7 +77,7 @@ namespace UnityEngine
             string dir = Path.Combine(AppContext.BaseDirectory, "Resources", Path.GetDirectoryName(path));
             string file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
             if (Engine.prefabs.TryGetValue(path, out builder)) asset = GameObject.Prefab(Path.GetFileName(path), builder);
-            else if (file != null && systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) asset = new TextAsset { text = File.ReadAllText(file), name = path };
+            else if (file != null && systemTypeInstance.IsAssignableFrom(typeof(TextAsset))) asset = new TextAsset { text = File.ReadAllText(file) };
             else if (systemTypeInstance == typeof(Sprite) || systemTypeInstance == typeof(AudioClip)) asset = (Object)Activator.CreateInstance(systemTypeInstance);
             else return null;
             asset.name = asset.name ?? path;
