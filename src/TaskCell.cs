@@ -114,8 +114,6 @@ public class TaskCell : MonoBehaviour
             claimState = 2;
             UserDataMgr.getInstance().setTaskClaimData(data.id%3, 2);
             refreshShow();
-            // Coins arrive after 0.5 s to line up with the flying icons.
-            Invoke("addCoin", 0.5f);
         }
     }
 

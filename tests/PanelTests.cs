@@ -65,7 +65,7 @@ public class PanelTests : GameTest
     }
 
     [Fact]
-    public void TaskPanelCapsProgressPaysAClaimAndRefreshesWhenTheBlockEnds()
+    public void TaskPanelCapsProgressPaysAClaimOnceAndRefreshesWhenTheBlockEnds()
     {
         Data.taskList[0] = 9;
         Send("LayerHome OnTaskClick");
@@ -77,7 +77,7 @@ public class PanelTests : GameTest
         Assert.Matches(@"^距离刷新: \d\d:\d\d:\d\d$", Text("PanelTask(Clone)", "img_bg/text_time"));
 
         Call("PanelTask(Clone)", "OnClaimClick");
-        Host.Run(0.55f);
+        Host.Run(1.5f);
         Assert.Equal(cell.data.reward, Data.coin);
         Assert.Equal(2, cell.claimState);
         Assert.Equal(2, Data.taskClaimList[0]);
