@@ -12,7 +12,9 @@ public class AdsTests : GameTest
         Send("LayerHome OnPlayClick");
         Send("player onTouchDown");
         Send("player OnTriggerEnter2D finish(Clone)");
+        Send("wait 1");
         Result("{\"successful\":true,\"name\":\"double\"}");
+        Send("wait 1");
         Assert.Equal(2, Data.coin);
         Assert.Equal(6, Data.curLv);
         Assert.False(Shown("PanelResult"));
@@ -44,6 +46,7 @@ public class AdsTests : GameTest
 
         Send("LayerHome OnSigninClick");
         Result("{\"successful\":true,\"name\":\"signin\"}");
+        Send("wait 1");
         Assert.Equal(2 + 100, Data.coin);
         Assert.Equal(2, Get<SigninCell>("signinCell0").claimState);
         Assert.Equal(6, Data.taskList[2]);

@@ -41,10 +41,10 @@ public abstract class GameTest
 
     protected static T Get<T>(string name) { return Find(name).GetComponent<T>(); }
 
-    /// <summary>Calls the method at once, without the two seconds that Send runs after it.</summary>
+    /// <summary>Calls the method at once, without the second that Send runs after it.</summary>
     protected static void Call(string name, string method, object value = null) { Find(name).SendMessage(method, value); }
 
-    /// <summary>The tip that the method shows (it hides again within two seconds).</summary>
+    /// <summary>The tip that the method shows (it hides again 1.5 s after it shows).</summary>
     protected static string Tip(string name, string method)
     {
         Call(name, method);

@@ -146,11 +146,13 @@ public class PlayTests : GameTest
         Send("player onTouchDown");
         Assert.Equal("<b>1</b>", Text("LayerPlay", "coinNode/text_coin"));
         Send("player OnTriggerEnter2D finish(Clone)");
+        Host.Run(1);
         Assert.False(Child("LayerPlay", "coinNode").gameObject.activeSelf);
         Assert.Equal("1", Text("type2", "text_btn_coin"));
         Assert.Equal("2", Text("type2", "text_btn_double"));
         Assert.Equal("暂无广告", Tip("PanelResult", "onDoubleClick"));
         Send("PanelResult onCoinClick");
+        Host.Run(0.5f);
         Assert.Equal(1, Data.coin);
         Assert.Equal(6, Data.curLv);
         Assert.Equal("6", Text("LayerPlay", "text_curLv"));

@@ -59,6 +59,7 @@ public class PowerTests : GameTest
         Assert.Equal("暂无广告", Tip("PanelPower", "onAdAddClick"));
         Send("PanelPower onCloseClick");
         Assert.False(Shown("PanelPower"));
+        Host.Run(0.5f);
         Assert.False(Shown("tip"));
     }
 

@@ -38,8 +38,8 @@ public static class Host
 
     /// <summary>
     /// `object[#n] method [argument]`: SendMessage to the object, the argument converted to the
-    /// method's parameter type (a component type takes the named object's component), then two
-    /// seconds of frames. `wait seconds` only runs frames.
+    /// method's parameter type (a component type takes the named object's component), then one
+    /// second of frames. `wait seconds` only runs frames.
     /// </summary>
     public static void Send(string line)
     {
@@ -62,7 +62,7 @@ public static class Host
             value = typeof(Component).IsAssignableFrom(type) ? Find(text).GetComponent(type) : Convert.ChangeType(text, type);
         }
         target.SendMessage(parts[1], value);
-        Run(2);
+        Run(1);
     }
 
     /// <summary>Every active object, indented by depth, with its Text's text.</summary>
