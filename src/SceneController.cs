@@ -265,21 +265,21 @@ public class SceneController : MonoBehaviour
         {
             foreach (ObstacleData obstacle in data.Obstacle)
             {
-                addSegments("wall", getPoints(obstacle.X, obstacle.Y, obstacle.Elements), obstacle.Elements);
+                addSegments("wall", obstacle.X, obstacle.Y, obstacle.Elements);
             }
         }
         if (data.Killer != null)
         {
             foreach (KillerData killer in data.Killer)
             {
-                addSegments("killer", getPoints(killer.X, killer.Y, killer.Elements), killer.Elements);
+                addSegments("killer", killer.X, killer.Y, killer.Elements);
             }
         }
         if (data.Jumper != null)
         {
             foreach (JumperData jumper in data.Jumper)
             {
-                addSegments("jumper", getPoints(jumper.X, jumper.Y, jumper.Elements), jumper.Elements);
+                addSegments("jumper", jumper.X, jumper.Y, jumper.Elements);
             }
         }
         addEle("finish", data.FinishLineX, data.FinishLineY);
@@ -319,8 +319,9 @@ public class SceneController : MonoBehaviour
         return ele;
     }
 
-    void addSegments(string name, Vector2[] points, ElementData[] elements)
+    void addSegments(string name, float x, float y, ElementData[] elements)
     {
+        Vector2[] points = getPoints(x, y, elements);
         for (int i = 0; i < elements.Length; i++)
         {
             GameObject ele = addEle(name, points[i].x, points[i].y);
