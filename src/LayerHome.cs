@@ -212,6 +212,10 @@ public class LayerHome : MonoBehaviour {
             }else
             {
                 tex_time.text = "";
+                if (nullPowerCount > 0)
+                {
+                    EventCenter.Broadcast<int>(EventType.refreshPower, GlobalConst.maxPower);
+                }
             }
             
         }

@@ -95,6 +95,10 @@ public class PanelPower : MonoBehaviour
             else
             {
                 text_time.text = "";
+                if (nullPowerCount > 0)
+                {
+                    EventCenter.Broadcast<int>(EventType.refreshPower, GlobalConst.maxPower);
+                }
             }
         }
     }

@@ -23,6 +23,7 @@ public class PowerTests : GameTest
     public void PlayWithNoPowerOpensThePowerPanelInstead()
     {
         EventCenter.Broadcast(EventType.refreshPower, 0);
+        EventCenter.Broadcast(EventType.refreshPowerTargetTime, 30);
         Send("LayerHome OnPlayClick");
         Assert.True(Shown("PanelPower"));
         Assert.False(Shown("LayerPlay"));
@@ -77,5 +78,22 @@ public class PowerTests : GameTest
         Reload();
         Assert.Equal(30, Data.curPower);
         Assert.Equal(0, Data.getTargetSecond());
+    }
+
+    [Fact]
+    public void TheLastPointComesBackWhenTheWaitEndsWhileTheGameRuns()
+    {
+        Data.powerFullTime = GlobalConst.GetCurTime() + 2;
+        Data.save();
+        Reload();
+        Host.Boot();
+        Send("LayerHome OnAddPowerClick");
+        Assert.Equal("29/30", Text("PanelPower", "img_bg/text_count"));
+        while (Data.getTargetSecond() > 0) System.Threading.Thread.Sleep(100);
+        Host.Run(1.5f);
+        Assert.Equal("30", Text("LayerHome", "powerNode/text_power"));
+        Assert.False(Shown("img_btn_add"));
+        Assert.Equal("30/30", Text("PanelPower", "img_bg/text_count"));
+        Assert.Contains("\"curPower\":30", PlayerPrefs.GetString("userData"));
     }
 }
