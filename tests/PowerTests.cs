@@ -83,7 +83,7 @@ public class PowerTests : GameTest
     [Fact]
     public void TheLastPointComesBackWhenTheWaitEndsWhileTheGameRuns()
     {
-        Data.powerFullTime = GlobalConst.GetCurTime() + 2;
+        Data.powerFullTime = GlobalConst.GetCurTime() + 3;
         Data.save();
         Reload();
         Host.Boot();
