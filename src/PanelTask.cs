@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -38,6 +39,7 @@ public class PanelTask : MonoBehaviour
     private int price;//每个金币/邮票价值
     private int type = 1;//1金币  2勾
     private int lastNum; //最后一个sprite数量
+    private Queue<Tuple<int, int, Vector3>> flyQueue = new Queue<Tuple<int, int, Vector3>>(); //等待中的飞行
 
     private void Awake()
     {
@@ -98,7 +100,21 @@ public class PanelTask : MonoBehaviour
     public void OnCloseClick()
     {
         AudioSourceManager.getInstance().PlayAudio("click", 1, false);
-        Destroy(gameObject);
+        // Coins still on their way pay when they land, so the hidden panel waits for them.
+        gameObject.SetActive(false);
+        destroyWhenLanded();
+    }
+
+    private void destroyWhenLanded()
+    {
+        if (flyIndex == 0 && flyNode.GetComponentsInChildren<Fly>(true).Length == 0)
+        {
+            Destroy(gameObject);
+        }
+        else
+        {
+            Invoke("destroyWhenLanded", 0.1f);
+        }
     }
 
     public void OnClaimClick()
@@ -108,8 +124,8 @@ public class PanelTask : MonoBehaviour
             if (cellList[i].claimState==1) {
                 cellList[i].onClaim();
                 AudioSourceManager.getInstance().PlayAudio("claimcoin", 1, false);
-                // Every claimable cell starts its own fly animation from its position, all in one
-                // click.
+                // Every claimable cell sends its own fly animation from its position, one after
+                // another.
                 play(1, cellList[i].data.reward, cellList[i].transform.localPosition);
             }
         }
@@ -206,6 +222,12 @@ public class PanelTask : MonoBehaviour
     /// </summary>
     public void play(int type, int count, Vector3 pos)
     {
+        // While a burst is still spawning, this one waits its turn so the two keep their own values.
+        if (flyIndex > 0)
+        {
+            flyQueue.Enqueue(Tuple.Create(type, count, pos));
+            return;
+        }
         this.type = type;
         this.count = count;
         this.pos = pos;
@@ -279,7 +301,7 @@ public class PanelTask : MonoBehaviour
         }
 
         // Spawns one icon every 0.05 s through Invoke until maxFlyCount is reached, then resets
-        // flyIndex for the next play.
+        // flyIndex and starts the next waiting play.
         if (flyIndex < maxFlyCount - 1)
         {
             Invoke("addFly", 0.05f);
@@ -288,6 +310,11 @@ public class PanelTask : MonoBehaviour
         else
         {
             flyIndex = 0;
+            if (flyQueue.Count > 0)
+            {
+                var next = flyQueue.Dequeue();
+                play(next.Item1, next.Item2, next.Item3);
+            }
             return;
         }
     }

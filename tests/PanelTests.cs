@@ -65,24 +65,31 @@ public class PanelTests : GameTest
     }
 
     [Fact]
-    public void TaskPanelCapsProgressPaysAClaimOnceAndRefreshesWhenTheBlockEnds()
+    public void TaskPanelCapsProgressPaysEachClaimOnceAndRefreshesWhenTheBlockEnds()
     {
         Data.taskList[0] = 9;
+        Data.taskList[1] = 1;
         Send("LayerHome OnTaskClick");
         TaskCell cell = Get<TaskCell>("taskCell1");
         Assert.Equal(0, cell.data.taskType);
         Assert.Equal("<b>" + cell.data.num + "/" + cell.data.num + "</b>", Text("taskCell1", "text_bar"));
         Assert.Equal(1, cell.claimState);
-        Assert.Equal(0, Get<TaskCell>("taskCell2").claimState);
+        Assert.Equal(1, Get<TaskCell>("taskCell2").claimState);
+        Assert.Equal(0, Get<TaskCell>("taskCell3").claimState);
         Assert.Matches(@"^距离刷新: \d\d:\d\d:\d\d$", Text("PanelTask(Clone)", "img_bg/text_time"));
 
+        int reward = cell.data.reward + Get<TaskCell>("taskCell2").data.reward;
         Call("PanelTask(Clone)", "OnClaimClick");
-        Host.Run(1.5f);
-        Assert.Equal(cell.data.reward, Data.coin);
         Assert.Equal(2, cell.claimState);
         Assert.Equal(2, Data.taskClaimList[0]);
         Assert.True(Shown("img_img_claimgray"));
+        // Closed before the coins land: both bursts, each with its own values, still pay.
+        Call("PanelTask(Clone)", "OnCloseClick");
+        Host.Run(3);
+        Assert.Equal(reward, Data.coin);
+        Assert.DoesNotContain(Engine.All(false), g => g.name == "PanelTask(Clone)");
 
+        Send("LayerHome OnTaskClick");
         Data.taskTargetTime = GlobalConst.GetCurTime() - 1;
         Host.Run(1.1f);
         Assert.True(Data.taskTargetTime > GlobalConst.GetCurTime());
