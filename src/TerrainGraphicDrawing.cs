@@ -178,7 +178,7 @@ public class TerrainGraphicDrawing : MonoBehaviour
         return isin % 2 > 0 ? true : false;
     }
 
-    void OnDestory()
+    void OnDestroy()
     {
         RemoveEvent();
     }

@@ -27,8 +27,8 @@ public class Terrain : MonoBehaviour
         Destroy(gameObject);
     }
 
-    private void OnDestory()
+    private void OnDestroy()
     {
-
+        RemoveEvent();
     }
 }

@@ -34,9 +34,9 @@ public class wall : MonoBehaviour
         Destroy(gameObject); 
     }
 
-    private void OnDestory()
+    private void OnDestroy()
     {
-
+        RemoveEvent();
     }
 
 }

@@ -16,7 +16,7 @@ public abstract class GameTest
     {
         PlayerPrefs.DeleteAll();
         Reload();
-        ((IDictionary)typeof(EventCenter).GetField("m_EventTable", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        Events.Clear();
         Time.timeScale = 1;
         Host.Boot();
     }
@@ -25,6 +25,12 @@ public abstract class GameTest
     protected static void Reload()
     {
         typeof(UserDataMgr).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+    }
+
+    /// <summary>EventCenter's listeners by event type.</summary>
+    protected static IDictionary Events
+    {
+        get { return (IDictionary)typeof(EventCenter).GetField("m_EventTable", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null); }
     }
 
     protected static UserDataMgr Data { get { return UserDataMgr.getInstance(); } }
