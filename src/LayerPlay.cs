@@ -134,6 +134,7 @@ public class LayerPlay : MonoBehaviour
 	}
 
 	public void showSuccessEffect(){
+		successEffect.SetActive(true);
 		successEffect.transform.localPosition = new Vector3(-240f,GameObject.FindGameObjectWithTag("player").transform.localPosition.y - 20);
 		successEffect.GetComponent<ParticleSystem>().Play();
 	}

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -39,6 +40,10 @@ public class PlayTests : GameTest
         Player.transform.localPosition = new Vector3(850, 300);
         Host.Run(0.1f);
         Assert.Equal(0.5f, Child("LayerPlay", "img_bar_bar").GetComponent<Image>().fillAmount, 3);
+
+        // A scene change destroys the level without its event, and leaves no listener of it behind.
+        SceneManager.LoadScene("Play");
+        Assert.DoesNotContain(Events.Values.OfType<System.Delegate>().SelectMany(d => d.GetInvocationList()), h => h.Target is Object o && o == null);
     }
 
     [Fact]
@@ -100,6 +105,13 @@ public class PlayTests : GameTest
         Assert.Contains("jumper(Clone)", Elements());
         Send("player OnTriggerEnter2D jumper(Clone)");
         Assert.Equal(1200, Get<Rigidbody2D>("player").velocity.y);
+
+        // The success effect plays again after it has been hidden.
+        Call("LayerPlay", "hideSuccessEffect");
+        Call("player", "OnTriggerEnter2D", Get<Collider2D>("finish(Clone)"));
+        Host.Run(0.1f);
+        Assert.True(Shown("successEffect"));
+        Assert.False(Get<ParticleSystem>("successEffect").isStopped);
     }
 
     [Fact]

@@ -104,7 +104,8 @@ namespace UnityEngine
         float startTime = float.NegativeInfinity;
 
         void Awake() { if (playOnAwake) Play(); }
-        public void Play() { startTime = Time.time; }
+        // As in Unity, a system on an inactive object does not play.
+        public void Play() { if (gameObject.activeInHierarchy) startTime = Time.time; }
         public bool isStopped { get { return Time.time - startTime >= duration; } }
     }
 
