@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
@@ -27,6 +28,7 @@ public class LayerPlay : MonoBehaviour
 	Vector3 pos;
 	int price;
 	int lastNum;
+	Queue<Tuple<int, int, Vector3>> flyQueue = new Queue<Tuple<int, int, Vector3>>();
 
 	void Awake()
 	{
@@ -212,6 +214,11 @@ public class LayerPlay : MonoBehaviour
 	/// so 410 gives 20 of 20 plus one carrying 10. Type 2 sends count coins of 1.
 	/// </summary>
 	public void play(int type,int count,Vector3 pos){
+		// While a burst is still spawning, this one waits its turn so the two keep their own values.
+		if(flyIndex > 0){
+			flyQueue.Enqueue(Tuple.Create(type, count, pos));
+			return;
+		}
 		this.type = type;
 		this.count = count;
 		this.pos = pos;
@@ -275,13 +282,16 @@ public class LayerPlay : MonoBehaviour
 		}
 
 		// Spawns the next coin every 0.05 seconds until maxFlyCount coins exist, then resets
-		// flyIndex so the next play starts from zero. A second play before the burst ends shares
-		// this counter and overwrites price and lastNum.
+		// flyIndex and starts the next waiting play from zero.
 		if(flyIndex < maxFlyCount - 1){
 			Invoke("addFly",0.05f);
 			flyIndex ++;
 		}else {
 			flyIndex = 0;
+			if(flyQueue.Count > 0){
+				var next = flyQueue.Dequeue();
+				play(next.Item1, next.Item2, next.Item3);
+			}
 		}
     }
 

@@ -56,8 +56,8 @@ public class TerrainGraphicDrawing : MonoBehaviour
     void draw()
     {
         Debug.Log("数据处理前：" + GlobalConst.GetCurTime());
-        // One test per 4×4 cell; a hit fills the cell, offset so (minX, minY) becomes pixel (0,
-        // 0).
+        // One test per 4×4 cell; a hit fills the cell, a miss clears it, offset so (minX, minY)
+        // becomes pixel (0, 0).
         for (int y = minY; y <= maxY; y += 4)
         {//这里必须把 x 的循环放在 y 的外部循环，不然就是先进行左右绘制了，而是上下
             for (int x = minX; x <= maxX; x += 4)
@@ -76,7 +76,13 @@ public class TerrainGraphicDrawing : MonoBehaviour
                 }
                 else
                 {
-                    texture.SetPixel(x - minX, y - minY, bgColor);
+                    for (int m = 0; m < 4; m++)
+                    {
+                        for (int r = 0; r < 4; r++)
+                        {
+                            texture.SetPixel(x - minX + m, y - minY + r, bgColor);
+                        }
+                    }
                 }
 
             }
