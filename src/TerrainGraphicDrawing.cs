@@ -35,8 +35,8 @@ public class TerrainGraphicDrawing : MonoBehaviour
         vList = v3List;
 
         canDraw = true;
-        // curLv 1–10 picks entry 0, 11–20 picks entry 1; curLv must stay within 1–100.
-        colorStr = bgColorList[(UserDataMgr.getInstance().curLv - 1) / 10];
+        // curLv 1–10 picks entry 0, 11–20 picks entry 1; the list starts again every 100 levels.
+        colorStr = bgColorList[(UserDataMgr.getInstance().curLv - 1) % 100 / 10];
         ColorUtility.TryParseHtmlString("#A06617ff", out drawColor);
         ColorUtility.TryParseHtmlString("#00000000", out bgColor);
         this.minX = minX;

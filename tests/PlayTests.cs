@@ -183,12 +183,14 @@ public class PlayTests : GameTest
         Assert.Equal(1, Time.timeScale);
     }
 
-    [Fact]
-    public void LevelsPastMaxLvWrapLikeThePicker()
+    [Theory]
+    [InlineData(13)]
+    [InlineData(101)]
+    public void LevelsPastMaxLvWrapLikeThePicker(int curLv)
     {
-        Data.curLv = 13;
+        Data.curLv = curLv;
         Send("LayerHome OnPlayClick");
-        int lv = 13 % (GlobalConst.maxLv - 10) + 10;
+        int lv = curLv % (GlobalConst.maxLv - 10) + 10;
         Assert.Equal(1600 + lv * 100, Find("finish(Clone)").transform.localPosition.x);
     }
 
