@@ -187,9 +187,11 @@ public class PanelTask : MonoBehaviour
         var curTime = GlobalConst.GetCurTime();
 
         // When the deadline passes, getTaskTargetTime is called to set a new target before the
-        // remaining time is worked out.
+        // remaining time is worked out, and the cells show the new block's tasks.
         if (curTime>= UserDataMgr.getInstance().taskTargetTime) {
             UserDataMgr.getInstance().getTaskTargetTime();
+            refreshTask();
+            refreshBtn();
         }
 
         var remainingTime = UserDataMgr.getInstance().taskTargetTime- curTime;

@@ -90,11 +90,14 @@ public class PanelTests : GameTest
         Assert.DoesNotContain(Engine.All(false), g => g.name == "PanelTask(Clone)");
 
         Send("LayerHome OnTaskClick");
+        Assert.Equal(2, Get<TaskCell>("taskCell1").claimState);
         Data.taskTargetTime = GlobalConst.GetCurTime() - 1;
         Host.Run(1.1f);
         Assert.True(Data.taskTargetTime > GlobalConst.GetCurTime());
         Assert.Equal(new int[3], Data.taskList);
         Assert.Equal(new int[3], Data.taskClaimList);
+        // The open panel shows the new block's tasks.
+        Assert.Equal(0, Get<TaskCell>("taskCell1").claimState);
         Send("PanelTask(Clone) OnCloseClick");
         Assert.False(Shown("PanelTask(Clone)"));
     }
