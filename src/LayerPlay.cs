@@ -214,7 +214,8 @@ public class LayerPlay : MonoBehaviour
 	/// so 410 gives 20 of 20 plus one carrying 10. Type 2 sends count coins of 1.
 	/// </summary>
 	public void play(int type,int count,Vector3 pos){
-		// While a burst is still spawning, this one waits its turn so the two keep their own values.
+		// While a burst is still spawning, this one waits its turn, so the two keep their own
+		// values.
 		if(flyIndex > 0){
 			flyQueue.Enqueue(Tuple.Create(type, count, pos));
 			return;

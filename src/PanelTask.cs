@@ -224,7 +224,8 @@ public class PanelTask : MonoBehaviour
     /// </summary>
     public void play(int type, int count, Vector3 pos)
     {
-        // While a burst is still spawning, this one waits its turn so the two keep their own values.
+        // While a burst is still spawning, this one waits its turn, so the two keep their own
+        // values.
         if (flyIndex > 0)
         {
             flyQueue.Enqueue(Tuple.Create(type, count, pos));
