@@ -46,28 +46,28 @@ public class ColorExt : BaseMeshEffect
                 vh.PopulateUIVertex(ref rightTop, i + 2);
                 vh.PopulateUIVertex(ref leftBottom, i + 3);
                 //保存额外的顶点
-                UIVertex counterRightTop = new UIVertex();
+                UIVertex rightMiddle = new UIVertex();
                 // Midpoints take color while corners keep theirs, so color peaks across the middle
                 // and fades toward the edges; uv0 is averaged so the texture lines up.
-                counterRightTop.position = (rightBottom.position + rightTop.position) / 2;
-                counterRightTop.uv0 = (rightBottom.uv0 + rightTop.uv0) / 2;
-                counterRightTop.color = color;
-                counterRightTop.normal = leftTop.normal;
-                counterRightTop.tangent = leftTop.tangent;
+                rightMiddle.position = (rightBottom.position + rightTop.position) / 2;
+                rightMiddle.uv0 = (rightBottom.uv0 + rightTop.uv0) / 2;
+                rightMiddle.color = color;
+                rightMiddle.normal = leftTop.normal;
+                rightMiddle.tangent = leftTop.tangent;
 
-                UIVertex counterBottom = new UIVertex();
-                counterBottom.position = (leftTop.position + leftBottom.position) / 2;
-                counterBottom.uv0 = (leftTop.uv0 + leftBottom.uv0) / 2;
-                counterBottom.color = color;
-                counterBottom.normal = leftTop.normal;
-                counterBottom.tangent = leftTop.tangent;
+                UIVertex leftMiddle = new UIVertex();
+                leftMiddle.position = (leftTop.position + leftBottom.position) / 2;
+                leftMiddle.uv0 = (leftTop.uv0 + leftBottom.uv0) / 2;
+                leftMiddle.color = color;
+                leftMiddle.normal = leftTop.normal;
+                leftMiddle.tangent = leftTop.tangent;
                 //放到一个新集合里
                 newVertexsQuad.Add(leftTop);
                 newVertexsQuad.Add(rightBottom);
-                newVertexsQuad.Add(counterRightTop);
+                newVertexsQuad.Add(rightMiddle);
                 newVertexsQuad.Add(rightTop);
                 newVertexsQuad.Add(leftBottom);
-                newVertexsQuad.Add(counterBottom);
+                newVertexsQuad.Add(leftMiddle);
             }
             List<int> newTriangles = new List<int>();
             // Triangles per group: (0,1,2), (0,2,5), (2,3,4), (2,4,5), splitting the quad along
@@ -109,23 +109,23 @@ public class ColorExt : BaseMeshEffect
 
         for (var i = 1; i < newVertexs.Count; i++)
         {
-            float cx = newVertexs[i].position.y;
-            if (cx > top)
+            float y = newVertexs[i].position.y;
+            if (y > top)
             {
-                top = cx;
+                top = y;
             }
-            else if (cx < bottom)
+            else if (y < bottom)
             {
-                bottom = cx;
+                bottom = y;
             }
-            float xy = newVertexs[i].position.x;
-            if (xy > right)
+            float x = newVertexs[i].position.x;
+            if (x > right)
             {
-                right = xy;
+                right = x;
             }
-            else if (xy < left)
+            else if (x < left)
             {
-                left = xy;
+                left = x;
             }
         }
 
