@@ -261,8 +261,7 @@ public class LayerPlay : MonoBehaviour
 		fly.transform.SetParent(flyNode);
 		fly.transform.localPosition = pos;
 		fly.transform.localScale = new Vector3(1,1,1);
-		float t1 = UnityEngine.Random.Range(0f,0.15f);
-		float t2 = UnityEngine.Random.Range(0.3f,0.8f);
+		float offsetx = UnityEngine.Random.Range(0f,0.15f);
 
 		switch (type)
 		{
@@ -270,14 +269,14 @@ public class LayerPlay : MonoBehaviour
 					// Only the final coin of a type 1 burst carries the remainder; the others pass
 					// 0.
 					if(flyIndex == maxFlyCount - 1 && lastNum != 0){
-						fly.GetComponent<Fly>().flyToPos(type,price,tf_img_coin.position,t1,0.2f,lastNum);
+						fly.GetComponent<Fly>().flyToPos(type,price,tf_img_coin.position,offsetx,0.2f,lastNum);
 					}else {
-						fly.GetComponent<Fly>().flyToPos(type,price,tf_img_coin.position,t1,0.2f,0);
+						fly.GetComponent<Fly>().flyToPos(type,price,tf_img_coin.position,offsetx,0.2f,0);
 					}
 				}
 				break;
 			case 2:{
-					fly.GetComponent<Fly>().flyToPos(type,price,tf_img_coin.position,t1,0.2f,lastNum);
+					fly.GetComponent<Fly>().flyToPos(type,price,tf_img_coin.position,offsetx,0.2f,lastNum);
 				}
 				break;
 		}

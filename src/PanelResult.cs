@@ -320,8 +320,7 @@ public class PanelResult : MonoBehaviour
         flyItem.transform.localPosition = pos;
         flyItem.transform.localScale = new Vector3(1, 1, 1);
 
-        float delayTimer = Random.Range(0f, 0.15f);
-        float x = Random.Range(0.3f, 0.8f);
+        float offsetx = Random.Range(0f, 0.15f);
 
         switch (type)
         {
@@ -329,11 +328,11 @@ public class PanelResult : MonoBehaviour
                 // Only the last fly passes lastNum, so the remainder is added exactly once.
                 if(flyIndex == maxFlyCount-1 && lastNum != 0)
                 {
-                    flyItem.GetComponent<Fly>().flyToPos(type,price, tf_img_coin.position, delayTimer, 0.2f,lastNum);
+                    flyItem.GetComponent<Fly>().flyToPos(type,price, tf_img_coin.position, offsetx, 0.2f,lastNum);
                 }
                 else
                 {
-                    flyItem.GetComponent<Fly>().flyToPos(type, price, tf_img_coin.position, delayTimer, 0.2f, 0);
+                    flyItem.GetComponent<Fly>().flyToPos(type, price, tf_img_coin.position, offsetx, 0.2f, 0);
                 }
                 break;
             case 2:

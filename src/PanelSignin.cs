@@ -222,19 +222,18 @@ public class PanelSignin : MonoBehaviour {
         fly.transform.SetParent(flyNode);
         fly.transform.localPosition = pos;
         fly.transform.localScale = new Vector3(1, 1, 1);
-        float delay = Random.Range(0f, 0.15f);
-        float moveSpeed = Random.Range(0.3f, 0.8f);
+        float offsetx = Random.Range(0f, 0.15f);
         switch (type)
         {
             case 1:
                 // Only the last flight passes the remainder lastNum. All others pass 0.
                 if (flyIndex == maxFlyCount - 1 && lastNum != 0)
                 {
-                    fly.GetComponent<Fly>().flyToPos(type, price, tf_img_coin.position, delay, 0.2f, lastNum);
+                    fly.GetComponent<Fly>().flyToPos(type, price, tf_img_coin.position, offsetx, 0.2f, lastNum);
                 }
                 else
                 {
-                    fly.GetComponent<Fly>().flyToPos(type, price, tf_img_coin.position, delay, 0.2f, 0);
+                    fly.GetComponent<Fly>().flyToPos(type, price, tf_img_coin.position, offsetx, 0.2f, 0);
                 }
                 break;
             case 2:

@@ -283,8 +283,7 @@ public class PanelTask : MonoBehaviour
         fly.transform.localPosition = pos;
         fly.transform.localScale = new Vector3(1, 1, 1);
 
-        var waitTime = UnityEngine.Random.Range(0f, 0.15f);
-        var flyTime = UnityEngine.Random.Range(0.3f, 0.8f);
+        var offsetx = UnityEngine.Random.Range(0f, 0.15f);
 
         switch (type)
         {
@@ -292,11 +291,11 @@ public class PanelTask : MonoBehaviour
                 // The last icon carries lastNum in place of a full price.
                 if (flyIndex == maxFlyCount - 1 && lastNum != 0)
                 {
-                    fly.GetComponent<Fly>().flyToPos(type, price, tf_img_coin.position, waitTime, 0.2f, lastNum);
+                    fly.GetComponent<Fly>().flyToPos(type, price, tf_img_coin.position, offsetx, 0.2f, lastNum);
                 }
                 else
                 {
-                    fly.GetComponent<Fly>().flyToPos(type, price, tf_img_coin.position, waitTime, 0.2f, 0);
+                    fly.GetComponent<Fly>().flyToPos(type, price, tf_img_coin.position, offsetx, 0.2f, 0);
                 }
                 break;
             default:
