@@ -10,7 +10,7 @@ public class PanelPower : MonoBehaviour
     private Text text_count;
     private Image img_icon;
     private GameObject img_btn_coin;
-    private GameObject imt_img_gray;
+    private GameObject img_img_gray;
 
     private int needCoin;
     private float timer;
@@ -25,7 +25,7 @@ public class PanelPower : MonoBehaviour
         text_count = transform.Find("img_bg/text_count").GetComponent<Text>();
         img_icon = transform.Find("img_bg/img_img_icon").GetComponent<Image>();
         img_btn_coin = transform.Find("img_bg/img_btn_coin").gameObject;
-        imt_img_gray = transform.Find("img_bg/img_img_gray").gameObject;
+        img_img_gray = transform.Find("img_bg/img_img_gray").gameObject;
 
         EventCenter.AddListener<int>(EventType.refreshPower, refreshPower);
         EventCenter.AddListener(EventType.onAddPowerCB, onAddPowerCB);
@@ -55,12 +55,12 @@ public class PanelPower : MonoBehaviour
         if (UserDataMgr.getInstance().coin >= needCoin)
         {
             img_btn_coin.SetActive(true);
-            imt_img_gray.SetActive(false);
+            img_img_gray.SetActive(false);
         }
         else
         {
             img_btn_coin.SetActive(false);
-            imt_img_gray.SetActive(true);
+            img_img_gray.SetActive(true);
         }
     }
 
