@@ -225,7 +225,7 @@ public class LayerHome : MonoBehaviour {
     void refreshPower(int powerCount)
     {
         // The add button is hidden at 30 or more power.
-        if(powerCount >= 30)
+        if(powerCount >= GlobalConst.maxPower)
         {
             img_btn_add.SetActive(false);
         }else

@@ -123,9 +123,9 @@ public class PanelPower : MonoBehaviour
         if (UserDataMgr.getInstance().coin >= needCoin)
         {
             UserDataMgr.getInstance().refreshCoin(-needCoin);
-            EventCenter.Broadcast(EventType.refreshPower, 30);
+            EventCenter.Broadcast(EventType.refreshPower, GlobalConst.maxPower);
             // Moves the refill target time back by the points just bought (needCoin / 10).
-            EventCenter.Broadcast(EventType.refreshPowerTargetTime, -1 * (needCoin / 10));
+            EventCenter.Broadcast(EventType.refreshPowerTargetTime, -(needCoin / 10));
         }
     }
 	
@@ -142,8 +142,8 @@ public class PanelPower : MonoBehaviour
     private void onAddPowerCB()
     {
         // An ad grants 10 points, capped at 30, and moves the target time back by 10 points.
-        EventCenter.Broadcast(EventType.refreshPower, UserDataMgr.getInstance().curPower + 10 > 30 ? 30 : UserDataMgr.getInstance().curPower + 10);
-        EventCenter.Broadcast(EventType.refreshPowerTargetTime, -1 * 10);
+        EventCenter.Broadcast(EventType.refreshPower, UserDataMgr.getInstance().curPower + 10 > GlobalConst.maxPower ? GlobalConst.maxPower : UserDataMgr.getInstance().curPower + 10);
+        EventCenter.Broadcast(EventType.refreshPowerTargetTime, -10);
     }
 
     public void onCloseClick()
