@@ -97,8 +97,6 @@ public class cameraMove : MonoBehaviour
                     //复位到 生成点
                     GetComponent<RectTransform>().localPosition = new Vector3(SceneController.getInstance().spawnPos.x + 120, y1, -1000);
                 }
-
-                var succ = player.GetComponent<PlayerController>().alive;
             }
         }
         else
