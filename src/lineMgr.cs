@@ -14,7 +14,6 @@ public class lineMgr : MonoBehaviour
 	{
 		if(player.isOnLine){
 			// Moves the rope to the anchor body and stretches it toward the player.
-			var sub = player.GetComponent<DistanceJoint2D>().connectedBody.transform.localPosition - transform.localPosition;
 			transform.GetComponent<RectTransform>().localPosition = player.GetComponent<DistanceJoint2D>().connectedBody.transform.localPosition;
 
 			//线LastCube赋值
@@ -26,10 +25,10 @@ public class lineMgr : MonoBehaviour
 			// The length is shortened by 64 so the rope stops short of both ends.
 			transform.GetComponent<Image>().rectTransform.sizeDelta = new Vector2(8, distance-64);
 			 
-			double angle = Mathf.Atan2(LastCube.y - NowCube.y, LastCube.x - NowCube.x) * 180f / Mathf.PI; //PI是π 
+			float angle = Mathf.Atan2(LastCube.y - NowCube.y, LastCube.x - NowCube.x) * 180f / Mathf.PI; //PI是π 
 			// Atan2 gives the angle from the x axis; adding 270 turns the image's vertical length
 			// toward the player.
-			transform.localRotation = Quaternion.Euler(0, 0, (float)angle + 270);
+			transform.localRotation = Quaternion.Euler(0, 0, angle + 270);
 
 			transform.GetComponent<Image>().enabled = true;
 		}else {
