@@ -30,9 +30,9 @@ public class TerrainGraphicDrawing : MonoBehaviour
     [HideInInspector]
     public bool canDraw;//可以开始绘画
 
-    public void init(Vector2[] v3List, int minX, int minY, int maxX, int maxY)
+    public void init(Vector2[] points, int minX, int minY, int maxX, int maxY)
     {
-        vList = v3List;
+        vList = points;
 
         canDraw = true;
         // curLv 1–10 picks entry 0, 11–20 picks entry 1; the list starts again every 100 levels.
@@ -43,9 +43,6 @@ public class TerrainGraphicDrawing : MonoBehaviour
         this.minY = minY;
         this.maxX = maxX;
         this.maxY = maxY;
-        for (int i = 0; i < vList.Length; i++)
-        {
-        }
         texture = new Texture2D(maxX - minX, maxY - minY);
         rawImg.texture = texture;
         draw();
@@ -181,7 +178,7 @@ public class TerrainGraphicDrawing : MonoBehaviour
                 }
             }
         }
-        return isin % 2 > 0 ? true : false;
+        return isin % 2 > 0;
     }
 
     void OnDestroy()
