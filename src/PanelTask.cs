@@ -207,10 +207,10 @@ public class PanelTask : MonoBehaviour
 
         minutes = minutes < 0 ? 0 : minutes;
 
-        string hourVaule = hour >= 10 ? "" + hour: "0"+hour;
-        string minutesVaule = minutes >= 10 ? "" + minutes : "0"+minutes;
-        string seconedsVaule = seconds >= 10 ? "" + seconds : "0"+seconds;
-        string str = "距离刷新: "+ hourVaule +":"+ minutesVaule+":"+ seconedsVaule;
+        string hourValue = hour >= 10 ? "" + hour: "0"+hour;
+        string minutesValue = minutes >= 10 ? "" + minutes : "0"+minutes;
+        string secondsValue = seconds >= 10 ? "" + seconds : "0"+seconds;
+        string str = "距离刷新: "+ hourValue +":"+ minutesValue+":"+ secondsValue;
 
         //设置倒计时的文本
         text_time.text = str;
