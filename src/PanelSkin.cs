@@ -128,7 +128,7 @@ public class PanelSkin : MonoBehaviour {
             // Broadcast before taking the coins so that every cell marks this skin owned and worn.
             EventCenter.Broadcast<SkinData>(EventType.refreshSkinName, selectedSkinData);
             UserDataMgr.getInstance().refreshCoin(-selectedSkinData.num);
-            UserDataMgr.getInstance().refershOwnList1(selectedSkinData.id);
+            UserDataMgr.getInstance().refreshOwnList1(selectedSkinData.id);
             // Counts the purchase toward task type 1.
             UserDataMgr.getInstance().setTaskData(1);
         }

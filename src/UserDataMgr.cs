@@ -186,7 +186,7 @@ public class UserDataMgr
         save();
     }
 
-    public void refershOwnList1(int id)
+    public void refreshOwnList1(int id)
     {
         ownList1[id] = 1;
         save();

@@ -45,7 +45,7 @@ public class skinCell : MonoBehaviour {
     }
 
     /// <summary>
-    /// owned must be set before refreshShow, and selected before refershSelectedState reads both.
+    /// owned must be set before refreshShow, and selected before refreshSelectedState reads both.
     /// </summary>
     public void init(SkinData data, bool own) {
         this.data = data;
@@ -56,7 +56,7 @@ public class skinCell : MonoBehaviour {
         } else {
             selected = false;
         }
-        refershSelectedState();
+        refreshSelectedState();
     }
 
     private void refreshShow() {
@@ -64,7 +64,7 @@ public class skinCell : MonoBehaviour {
         img_icon.overrideSprite = Resources.Load("skin/" + data.name + "/3", typeof(Sprite)) as Sprite;
     }
 
-    private void refershSelectedState() {
+    private void refreshSelectedState() {
         if (owned) {
             if (selected) {
                 // frameSpList needs three sprites: 0 locked, 1 owned, 2 worn.
@@ -123,7 +123,7 @@ public class skinCell : MonoBehaviour {
             selected = false;
         }
 
-        refershSelectedState();
+        refreshSelectedState();
     }
 
 
