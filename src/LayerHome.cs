@@ -199,7 +199,7 @@ public class LayerHome : MonoBehaviour {
                 // gives 150, shown as "02:30". The value is below 300, so the minute is one digit
                 // and the fixed "0" prefix fits.
                 float cycleSecond = needSecond % (5 * 60);
-                tex_time.text = "0" + Mathf.Floor(cycleSecond / 60) + ":" + ((cycleSecond % 60) >= 10 ? "" + (cycleSecond % 60) : "" + "0" + (cycleSecond % 60));
+                tex_time.text = "0" + Mathf.Floor(cycleSecond / 60) + ":" + ((cycleSecond % 60) >= 10 ? "" + (cycleSecond % 60) : "0" + (cycleSecond % 60));
                 
                 // Ceil(needSecond / 300) is the number of units still missing. For example, 620 s
                 // gives 3. If the screen last saw more missing, it broadcasts the higher power.
